@@ -5,6 +5,7 @@ using System.Runtime.CompilerServices;
 using jQueryApi;
 using Nsb;
 using Nsb.Classes;
+using Uri = Nsb.Classes.Uri;
 
 namespace WelteTix
 {
@@ -189,7 +190,7 @@ namespace WelteTix
         /// The element.
         /// </param>
         [AlternateSignature]
-        extern protected void CursorOnMinion(jQueryObject el);
+        protected void CursorOnMinion(jQueryObject el) { CursorOnMinion((jQueryEvent)el); }
 
         /// <summary>
         /// Handle mouse when it enters a Minion.
@@ -218,7 +219,7 @@ namespace WelteTix
         /// The element.
         /// </param>
         [AlternateSignature]
-        extern protected void CursorOnPlain(jQueryObject el);
+        protected void CursorOnPlain(jQueryObject el) { CursorOnPlain((jQueryEvent)el); }
 
         /// <summary>
         /// Handle mouse when it enters a non-Minion.
@@ -249,7 +250,7 @@ namespace WelteTix
         /// Used to move cursor display and set size.
         /// </remarks>
         [AlternateSignature]
-        extern protected void CursorOn(jQueryObject el);
+        protected void CursorOn(jQueryObject el) { CursorOn((jQueryEvent)el); }
 
         protected void CursorOn(jQueryEvent e)
         {
@@ -311,7 +312,7 @@ namespace WelteTix
         protected void CursorOffEv(jQueryEvent e)
         {
             if (this._dead) return;
-            var cas = this._cursorA, cp = cas.GetOffset();
+            var cas = this._cursorA; var cp = cas.GetOffset();
             // Ignores leaving an element while the pointer is still inside the outline, because
             // the outline overlaps the edges.
             if (e.PageX > cp.Left && e.PageY > cp.Top && e.PageX < cp.Left + cas.GetWidth() && e.PageY < cp.Top + cas.GetHeight()) return;

@@ -5,7 +5,6 @@ using System;
 using System.Collections.Generic;
 using System.Html;
 using System.Runtime.CompilerServices;
-using System.Serialization;
 
 namespace WelteTix
 {

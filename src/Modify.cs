@@ -25,7 +25,7 @@ namespace WelteTix
         /// The event object.
         /// </param>
         [AlternateSignature]
-        extern protected void MoveToFront(jQueryObject el);
+        protected void MoveToFront(jQueryObject el) { MoveToFront((jQueryEvent)el); }
 
         protected void MoveToFront(jQueryEvent e)
         {
@@ -44,7 +44,7 @@ namespace WelteTix
         /// The event object.
         /// </param>
         [AlternateSignature]
-        extern protected void MoveToBack(jQueryObject el);
+        protected void MoveToBack(jQueryObject el) { MoveToBack((jQueryEvent)el); }
 
         protected void MoveToBack(jQueryEvent e)
         {
@@ -65,7 +65,7 @@ namespace WelteTix
         /// The event object.
         /// </param>
         [AlternateSignature]
-        extern protected void DeleteMinion(jQueryObject el);
+        protected void DeleteMinion(jQueryObject el) { DeleteMinion((jQueryEvent)el); }
 
         protected void DeleteMinion(jQueryEvent e)
         {
@@ -82,7 +82,7 @@ namespace WelteTix
         /// The event object.
         /// </param>
         [AlternateSignature]
-        extern public void FlattenToPage(jQueryObject el);
+        public void FlattenToPage(jQueryObject el) { FlattenToPage((jQueryEvent)el); }
 
         public void FlattenToPage(jQueryEvent e)
         {

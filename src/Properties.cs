@@ -3,6 +3,7 @@ using Nsb.Classes;
 using Nsb;
 using System.Html;
 using System.Runtime.CompilerServices;
+using Script = System.Script;
 
 namespace WelteTix
 {

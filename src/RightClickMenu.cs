@@ -4,7 +4,7 @@ using System;
 using System.Collections.Generic;
 using System.Html;
 using System.Runtime.CompilerServices;
-using System.Serialization;
+using Uri = Nsb.Classes.Uri;
 using Nsb;
 using WelteTix;
 
@@ -70,16 +70,15 @@ namespace WelteTix
             Css.AddStyleOnce(typeof(RightClickMenu).FullName, ClassCss);
 
             // Menu items appear in insertion order; a key may carry a "name::label" form.
-            this.Items = new Dictionary<string, jQueryEventHandler>("properties", new jQueryEventHandler(ShowProperties), "flatten onto page", new jQueryEventHandler(FlattenToPage), "move to front", new jQueryEventHandler(MoveToFront), "move to back", new jQueryEventHandler(MoveToBack), "delete", new jQueryEventHandler(DeleteMinion));
+            this.Items = new Dictionary<string, jQueryEventHandler> { { "properties", ShowProperties }, { "flatten onto page", FlattenToPage }, { "move to front", MoveToFront }, { "move to back", MoveToBack }, { "delete", DeleteMinion } };
 
             this._div = jQuery.FromHtml("<div class='BelriniaRCDiv AboveGlass'/>");
             this._menu = jQuery.FromHtml("<ul class='BelriniaRCMenu'/>").AppendTo(this._div);
             foreach (var kv in this.Items)
             {
                 var s = kv.Key.Split("::");
-                // Without "::", s[1] is undefined in the generated script, so the whole key is
-                // used.
-                var label = s[1] ?? s[0];
+                // Without "::", the whole key is used.
+                var label = s.Length > 1 ? s[1] : s[0];
                 jQuery.FromHtml("<li/>").AppendTo(this._menu).Html(label).Click(MenuFunc(kv.Value));
             }
             jQuery.FromHtml(string.Format("<p><img src='{0}' style='float:right;width:20px;margin:2px;margin-top:-6px;' title='did ya know?'>shift-right-click<br>for browser menu</p>", Uri.Join(WelteTixUrl, "images/DidYaKnow.png"))).AppendTo(_div);

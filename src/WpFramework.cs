@@ -3,7 +3,7 @@ using System.Html;
 using jQueryApi;
 using Nsb;
 using Nsb.Classes;
-using Nsb.Enums;
+using Uri = Nsb.Classes.Uri;
 using Script = System.Script;
 namespace WelteTix {
     /// <summary>

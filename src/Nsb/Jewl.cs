@@ -1,0 +1,20 @@
+using jQueryApi;
+
+namespace Nsb.Classes
+{
+    /// <summary>
+    /// jQuery UI's face on a jQuery set, reached through Plugin&lt;Jewl&gt;().
+    /// </summary>
+    public class Jewl : jQueryObject
+    {
+        public jQueryObject Draggable(Dictionary options)
+        {
+            return Q("draggable", options);
+        }
+
+        public jQueryObject Position(Dictionary options)
+        {
+            return Q("position", options);
+        }
+    }
+}
