@@ -52,7 +52,7 @@ namespace WelteTix {
         public Editor(IEditor framework) {
             Css.AddStyleOnce(typeof(Editor).FullName, ClassCss);
             Framework = framework;
-            Element = jQuery.FromHtml("<div id='EFrame' class='EFrame'/>");
+            Element = jQuery.FromHtml("<div id='EFrame' class='EFrame' tabindex='-1'/>");
             Load();
             Element.AppendTo(Document.Body);
             AddCursor();

@@ -20,7 +20,6 @@ test('the post editor start builds the overlay, the minion button and the filter
 
 test('the minion button opens the block editor over the iframe', async () => {
     const tab = await openBlocks();
-    await tab.waitForFunction(() => jQuery('#EFrame').offset().top === jQuery('#content_ifr').offset().top);
     const shown = await tab.evaluate(() => ({
         visible: jQuery('#EFrame').is(':visible'),
         toolbars: jQuery('#content_toolbar1, #content_toolbar2, #content_toolbar3').map(function () { return jQuery(this).css('visibility'); }).get(),

@@ -23,11 +23,12 @@ async function open(page, content) {
     return tab;
 }
 
-// The post editor with the block editor opened over it.
+// The post editor with the block editor opened over it, once the overlay sits on the iframe.
 async function openBlocks(content) {
     const tab = await open('wp-admin/post.html', content);
     await tab.click('a.WpEditorBtn');
     await tab.waitForSelector('#EFrame .NotMinion');
+    await tab.waitForFunction(() => jQuery('#EFrame').offset().top === jQuery('#content_ifr').offset().top);
     return tab;
 }
 
