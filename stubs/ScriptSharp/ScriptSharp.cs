@@ -20,7 +20,7 @@ public class Dictionary : ScriptObject
     public object this[string key]
     {
         get { return System.Script.Literal("{0}[{1}]", this, key); }
-        set { System.Script.Literal("{0}[{1}] = {2}", this, key, value); }
+        set { System.Script.Literal("void ({0}[{1}] = {2})", this, key, value); }
     }
 }
 
