@@ -69,9 +69,10 @@ namespace System
             Call(null, "alert", new object[] { message });
         }
 
-        internal static object Invoke(JSObject target, string name, params object[] args)
+        /// <summary>target[name](args), its value as the given type (object: told apart in script).</summary>
+        internal static object Invoke(Type type, JSObject target, string name, params object[] args)
         {
-            return FromScript(Call(target, name, ToScript(args)), typeof(object));
+            return FromScript(Call(target, name, ToScript(args)), type);
         }
 
         /// <summary>The same JS function each time for an equal delegate.</summary>
@@ -109,6 +110,7 @@ namespace System
             if (!(value is JSObject js)) return value;
             if (type == typeof(jQueryEvent)) return new jQueryEvent(js);
             if (type == typeof(Element)) return new Element(js);
+            if (type == typeof(jQueryObject)) return new jQueryObject(js);
             var kind = (double)Evaluate("{0} instanceof jQuery ? 1 : {0} instanceof Node ? 2 : 0", new object[] { js });
             return kind == 1 ? new jQueryObject(js) : kind == 2 ? new Element(js) : (object)new Dictionary(js);
         }
@@ -147,11 +149,11 @@ namespace System.Html
 
         public static int SetTimeout(Action callback, int milliseconds) { return Timer("setTimeout", callback, milliseconds); }
         public static int SetInterval(Action callback, int milliseconds) { return Timer("setInterval", callback, milliseconds); }
-        public static void ClearInterval(int id) { Script.Invoke(null, "clearInterval", id); }
+        public static void ClearInterval(int id) { Script.Invoke(typeof(object), null, "clearInterval", id); }
 
         private static int Timer(string name, Action callback, int milliseconds)
         {
-            return (int)(double)Script.Invoke(null, name, callback, milliseconds);
+            return (int)(double)Script.Invoke(typeof(object), null, name, callback, milliseconds);
         }
     }
 
@@ -195,7 +197,7 @@ namespace jQueryApi
         public static jQueryObject FromElement(Element element) { return Create(element); }
         public static void OnDocumentReady(Action callback) { Create(callback); }
 
-        private static jQueryObject Create(params object[] args) { return (jQueryObject)Script.Invoke(null, "jQuery", args); }
+        private static jQueryObject Create(params object[] args) { return (jQueryObject)Script.Invoke(typeof(jQueryObject), null, "jQuery", args); }
     }
 
     public class jQueryObject : jQueryEvent
@@ -252,9 +254,9 @@ namespace jQueryApi
         public jQueryObject MouseEnter(jQueryEventHandler handler) { return Q("mouseenter", handler); }
         public jQueryObject MouseLeave(jQueryEventHandler handler) { return Q("mouseleave", handler); }
 
-        protected object Call(string name, params object[] args) { return Script.Invoke(Js, name, args); }
+        protected object Call(string name, params object[] args) { return Script.Invoke(typeof(object), Js, name, args); }
 
-        protected jQueryObject Q(string name, params object[] args) { return (jQueryObject)Call(name, args); }
+        protected jQueryObject Q(string name, params object[] args) { return (jQueryObject)Script.Invoke(typeof(jQueryObject), Js, name, args); }
 
         private int Number(string name) { return (int)Math.Round((double)Call(name)); }
 
