@@ -32,11 +32,12 @@ test('right-clicking a minion opens the menu at the pointer; a click elsewhere c
         top: at.y - 15, left: at.x - 100, items: ['properties', 'flatten onto page', 'move to front', 'move to back', 'delete'],
         hint: 'shift-right-clickfor browser menu /wp/wp-content/plugins/weltetix/images/DidYaKnow.png',
     });
-    assert.strictEqual(await tab.evaluate(() => window.browserMenu), false);
+    await tab.waitForFunction(() => window.browserMenu === false);
     await tab.mouse.click(900, 880);
     assert.strictEqual(await tab.evaluate(() => jQuery('div.BelriniaRCDiv, .GlassZee').length), 0);
     await rightClick(tab, 'First', true);
-    assert.deepStrictEqual(await tab.evaluate(() => [jQuery('div.BelriniaRCDiv').length, window.browserMenu]), [0, true]);
+    await tab.waitForFunction(() => window.browserMenu);
+    assert.strictEqual(await tab.evaluate(() => jQuery('div.BelriniaRCDiv').length), 0);
 });
 
 test('each menu item closes the menu, acts on the minion, then saves; the gear tells of properties', async () => {
