@@ -41,8 +41,8 @@ namespace WelteTix
         }
 
         /// <summary>
-        /// Stretches the page to the lowest bottom edge of the matching tags; with none, the height
-        /// becomes the page's own top offset.
+        /// Stretches the page down to the lowest bottom edge of the matching tags; with none, the
+        /// height becomes zero.
         /// </summary>
         public static void AdjustPageHeight(string pgId, string tags)
         {
@@ -60,7 +60,7 @@ namespace WelteTix
                 var mbottom = m.GetHeight() + offset.Top;
                 if (mbottom > max) max = mbottom;
             });
-            pg.Height(max);
+            pg.Height(max - pTopOffset);
         }
     }
 }

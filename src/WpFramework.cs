@@ -223,10 +223,11 @@ a.WpEditorBtn {
 
         /// <summary>
         /// Runs every 716 ms and only while the Visual tab is active. It forces the iframe to 600px
-        /// and moves the overlay onto it, since the page may reflow at any time.
+        /// and moves the overlay onto it, since the page may reflow at any time. It waits for
+        /// AttachIFrame to build the editor.
         /// </summary>
         void Loop() {
-            if (IsEditVisible) {
+            if (IsEditVisible && Editor != null) {
                 Frame.CSS(new Dictionary("height", 600));
                 Editor.Position();
             }

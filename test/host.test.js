@@ -43,6 +43,15 @@ test('the overlay is kept on the 600px iframe and follows it', async () => {
     assert.strictEqual(await fits(), false);
     await tab.waitForTimeout(1000);
     assert.strictEqual(await fits(), true);
+    // TinyMCE coming up 2 s late: the loop waits for the editor, then keeps the overlay on it.
+    const late = await open('index.html');
+    await late.route('**/tiny_mce.js', async route => {
+        const response = await route.fetch();
+        await route.fulfill({ response, body: (await response.text()).replace('}, 100);', '}, 2000);') });
+    });
+    await late.goto(late.url().replace('index.html', 'wp-admin/post.html'));
+    await late.waitForFunction(() => window.jQuery && jQuery('#EFrame').length && jQuery('#EFrame').offset().top === jQuery('#content_ifr').offset().top);
+    assert.deepStrictEqual(late.errors, []);
 });
 
 test('Update saves one spanner at the end, no outline, minions last; getContent drops the spanner', async () => {
@@ -78,11 +87,11 @@ test('page script calls: ClosedSign, AdjustPageHeight and IsjQueryObject', async
     const heights = await tab.evaluate(() => {
         const page = jQuery('#page'), p = jQuery('#page p'), heights = [];
         WelteTix.EditorIo.AdjustPageHeight('#page', 'h2, p');
-        heights.push(Math.abs(Math.round(page.height() - (p.offset().top + p.height()))));
+        heights.push(Math.abs(Math.round(page.height() - (p.offset().top + p.height() - page.offset().top))));
         WelteTix.EditorIo.AdjustPageHeight('#page', 'table');
-        heights.push(Math.abs(Math.round(page.height() - page.offset().top)));
+        heights.push(Math.round(page.height()));
         WelteTix.EditorIo.AdjustPageHeight('#nowhere', 'p');
-        heights.push(Math.abs(Math.round(page.height() - page.offset().top)));
+        heights.push(Math.round(page.height()));
         return heights;
     });
     assert.deepStrictEqual(heights, [0, 0, 0]);
