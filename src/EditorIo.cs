@@ -19,13 +19,12 @@ namespace WelteTix
         protected IEditor Framework;
 
         /// <summary>
-        /// The cast goes through object because Editor derives from this class and the compiler
-        /// will not cast downward directly.
+        /// Fills the editor's element with the host editor's content.
         /// </summary>
         public Editor Load()
         {
             this.Element.Html(this.Framework.Content);
-            return (Editor)(object)this;
+            return (Editor)this;
         }
 
         public Editor Save()
@@ -37,7 +36,7 @@ namespace WelteTix
             // while editing.
             jQuery.Select(Trunk.DotMinionClass, clone).CSS(new Dictionary("position", "absolute"));
             Framework.Content = clone.GetHtml();
-            return (Editor)(object)this;
+            return (Editor)this;
         }
 
         /// <summary>
