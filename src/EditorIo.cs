@@ -13,7 +13,7 @@ namespace WelteTix
     {
         /// <summary>
         /// The framework that handles redisplay of editor.
-        /// At present there is only one framework ("IFramework") and
+        /// At present there is only one framework (WpFramework) and
         /// it is the only one this is tested against.
         /// </summary>
         protected IEditor Framework;
