@@ -115,7 +115,7 @@ a.WpEditorBtn {
 
         void AttachIFrame() {
             // Decrements first, so at most 499 attempts run before it stops silently.
-            if (!((--_maxAttach) > 0)) return;
+            if (--_maxAttach <= 0) return;
             Frame = jQuery.Select("iframe").First();
             if (Frame.Length == 0) {
                 Window.SetTimeout(AttachIFrame, 13);
