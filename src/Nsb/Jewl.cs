@@ -9,12 +9,12 @@ namespace Nsb.Classes
     {
         public jQueryObject Draggable(Dictionary options)
         {
-            return Q("draggable", options);
+            return Chain("draggable", options);
         }
 
         public jQueryObject Position(Dictionary options)
         {
-            return Q("position", options);
+            return Chain("position", options);
         }
     }
 }

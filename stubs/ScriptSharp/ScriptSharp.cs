@@ -210,35 +210,35 @@ namespace jQueryApi
 
         public T Plugin<T>() where T : jQueryObject, new() { return new T { Js = Js }; }
 
-        public jQueryObject AddClass(string names) { return Q("addClass", names); }
-        public jQueryObject RemoveClass(string names) { return Q("removeClass", names); }
+        public jQueryObject AddClass(string names) { return Chain("addClass", names); }
+        public jQueryObject RemoveClass(string names) { return Chain("removeClass", names); }
         public bool HasClass(string name) { return (bool)Call("hasClass", name); }
-        public jQueryObject Attribute(string name, string value) { return Q("attr", name, value); }
-        public jQueryObject CSS(string name, string value) { return Q("css", name, value); }
-        public jQueryObject CSS(Dictionary styles) { return Q("css", styles); }
-        public jQueryObject Html(string html) { return Q("html", html); }
-        public jQueryObject Html(jQueryObject content) { return Q("html", content); }
+        public jQueryObject Attribute(string name, string value) { return Chain("attr", name, value); }
+        public jQueryObject CSS(string name, string value) { return Chain("css", name, value); }
+        public jQueryObject CSS(Dictionary styles) { return Chain("css", styles); }
+        public jQueryObject Html(string html) { return Chain("html", html); }
+        public jQueryObject Html(jQueryObject content) { return Chain("html", content); }
         public string GetHtml() { return (string)Call("html"); }
-        public jQueryObject Append(jQueryObject content) { return Q("append", content); }
-        public jQueryObject AppendTo(ScriptObject target) { return Q("appendTo", target); }
-        public jQueryObject InsertBefore(jQueryObject target) { return Q("insertBefore", target); }
-        public jQueryObject ReplaceWith(jQueryObject content) { return Q("replaceWith", content); }
-        public jQueryObject Remove() { return Q("remove"); }
-        public jQueryObject Detach() { return Q("detach"); }
-        public jQueryObject Hide() { return Q("hide"); }
-        public jQueryObject Show() { return Q("show"); }
-        public jQueryObject FadeIn() { return Q("fadeIn"); }
-        public jQueryObject First() { return Q("first"); }
-        public jQueryObject Parent() { return Q("parent"); }
-        public jQueryObject OffsetParent() { return Q("offsetParent"); }
-        public jQueryObject Contents() { return Q("contents"); }
-        public jQueryObject Not(string selector) { return Q("not", selector); }
-        public jQueryObject Closest(string selector) { return Q("closest", selector); }
-        public jQueryObject Children(string selector) { return Q("children", selector); }
-        public jQueryObject Find(string selector) { return Q("find", selector); }
-        public jQueryObject Clone(bool withEvents, bool deepWithEvents) { return Q("clone", withEvents, deepWithEvents); }
-        public jQueryObject Each(ElementIterationCallback callback) { return Q("each", callback); }
-        public jQueryObject Height(double value) { return Q("height", value); }
+        public jQueryObject Append(jQueryObject content) { return Chain("append", content); }
+        public jQueryObject AppendTo(ScriptObject target) { return Chain("appendTo", target); }
+        public jQueryObject InsertBefore(jQueryObject target) { return Chain("insertBefore", target); }
+        public jQueryObject ReplaceWith(jQueryObject content) { return Chain("replaceWith", content); }
+        public jQueryObject Remove() { return Chain("remove"); }
+        public jQueryObject Detach() { return Chain("detach"); }
+        public jQueryObject Hide() { return Chain("hide"); }
+        public jQueryObject Show() { return Chain("show"); }
+        public jQueryObject FadeIn() { return Chain("fadeIn"); }
+        public jQueryObject First() { return Chain("first"); }
+        public jQueryObject Parent() { return Chain("parent"); }
+        public jQueryObject OffsetParent() { return Chain("offsetParent"); }
+        public jQueryObject Contents() { return Chain("contents"); }
+        public jQueryObject Not(string selector) { return Chain("not", selector); }
+        public jQueryObject Closest(string selector) { return Chain("closest", selector); }
+        public jQueryObject Children(string selector) { return Chain("children", selector); }
+        public jQueryObject Find(string selector) { return Chain("find", selector); }
+        public jQueryObject Clone(bool withEvents, bool deepWithEvents) { return Chain("clone", withEvents, deepWithEvents); }
+        public jQueryObject Each(ElementIterationCallback callback) { return Chain("each", callback); }
+        public jQueryObject Height(double value) { return Chain("height", value); }
         public int GetWidth() { return Number("width"); }
         public int GetHeight() { return Number("height"); }
         public int GetOuterWidth() { return Number("outerWidth"); }
@@ -246,17 +246,18 @@ namespace jQueryApi
         public jQueryPosition GetOffset() { return Position("offset"); }
         public jQueryPosition GetPosition() { return Position("position"); }
 
-        public jQueryObject Live(string events, jQueryEventHandler handler) { return Q("live", events, handler); }
-        public jQueryObject Bind(string events, jQueryEventHandler handler) { return Q("bind", events, Script.KeptFunction(handler)); }
-        public jQueryObject Unbind(string events, jQueryEventHandler handler) { return Q("unbind", events, Script.KeptFunction(handler)); }
-        public jQueryObject Click(jQueryEventHandler handler) { return Q("click", handler); }
-        public jQueryObject MouseDown(jQueryEventHandler handler) { return Q("mousedown", handler); }
-        public jQueryObject MouseEnter(jQueryEventHandler handler) { return Q("mouseenter", handler); }
-        public jQueryObject MouseLeave(jQueryEventHandler handler) { return Q("mouseleave", handler); }
+        public jQueryObject Live(string events, jQueryEventHandler handler) { return Chain("live", events, handler); }
+        public jQueryObject Bind(string events, jQueryEventHandler handler) { return Chain("bind", events, Script.KeptFunction(handler)); }
+        public jQueryObject Unbind(string events, jQueryEventHandler handler) { return Chain("unbind", events, Script.KeptFunction(handler)); }
+        public jQueryObject Click(jQueryEventHandler handler) { return Chain("click", handler); }
+        public jQueryObject MouseDown(jQueryEventHandler handler) { return Chain("mousedown", handler); }
+        public jQueryObject MouseEnter(jQueryEventHandler handler) { return Chain("mouseenter", handler); }
+        public jQueryObject MouseLeave(jQueryEventHandler handler) { return Chain("mouseleave", handler); }
 
         protected object Call(string name, params object[] args) { return Script.Invoke(typeof(object), Js, name, args); }
 
-        protected jQueryObject Q(string name, params object[] args) { return (jQueryObject)Script.Invoke(typeof(jQueryObject), Js, name, args); }
+        /// <summary>Calls the jQuery method and takes its result as a jQuery set, to chain on.</summary>
+        protected jQueryObject Chain(string name, params object[] args) { return (jQueryObject)Script.Invoke(typeof(jQueryObject), Js, name, args); }
 
         private int Number(string name) { return (int)Math.Round((double)Call(name)); }
 
